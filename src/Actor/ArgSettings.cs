@@ -1,0 +1,8 @@
+using Rennotia.Notification.Office.Framework.Servers;
+
+namespace Rennotia.Notification.Office.Actor;
+
+public class ArgSettings
+{
+    public ServerAddressSettings ServerAddressSettings { get; set; }
+}

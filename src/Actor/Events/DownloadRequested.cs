@@ -1,0 +1,8 @@
+using Rennotia.Notification.Office.Actor.Core;
+
+namespace Rennotia.Notification.Office.Actor.Events;
+
+public class DownloadRequested : IActorEvent
+{
+    public string FullPath { get; set; }
+}

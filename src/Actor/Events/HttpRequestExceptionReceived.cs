@@ -1,0 +1,9 @@
+using Rennotia.Notification.Office.Actor.Core;
+using System.Net.Http;
+
+namespace Rennotia.Notification.Office.Actor.Events;
+
+public class HttpRequestExceptionReceived : IActorEvent
+{
+    public HttpRequestException Exception { get; set; }
+}

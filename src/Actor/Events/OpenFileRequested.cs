@@ -1,0 +1,7 @@
+using Rennotia.Notification.Office.Actor.Core;
+
+namespace Rennotia.Notification.Office.Actor.Events;
+
+public class OpenFileRequested : IActorEvent
+{
+}

@@ -1,0 +1,6 @@
+namespace Rennotia.Notification.Office.Actor;
+
+public interface IFileProcess
+{
+    void Open(string fullPath);
+}

@@ -1,0 +1,6 @@
+namespace Rennotia.Notification.Office.Endpoint.Core.ExceptionHandling;
+
+public interface IExceptionHandling
+{
+    void Subscribe();
+}

@@ -1,0 +1,7 @@
+using Rennotia.Notification.Office.Actor.Core;
+
+namespace Rennotia.Notification.Office.Endpoint.Events;
+
+public class RunFormRequested : IActorEvent
+{
+}

@@ -1,0 +1,6 @@
+namespace Rennotia.Notification.Office.Endpoint.Extensions;
+
+public interface IStartup
+{
+    void Run();
+}

@@ -1,0 +1,34 @@
+using Microsoft.Extensions.Logging;
+using Polly;
+using System.Net;
+
+namespace Rennotia.Notification.Office.Framework.Clients;
+
+public static class HttpRetryUtilExtensions
+{
+    /// <summary>
+    /// Blocks the caller until the call finishes. Thrown exceptions and 500, 408, 502, 503 or 504
+    /// responses are retried up to 3 times with no delay. Other statuses return at once.
+    /// </summary>
+    public static HttpResponseMessage ExecuteWithRetry(this Task<HttpResponseMessage> task, ILogger logger)
+    {
+        var result = Policy
+          .Handle<Exception>()
+          .OrResult<HttpResponseMessage>(r =>
+          {
+              return r.StatusCode is HttpStatusCode.InternalServerError
+              or HttpStatusCode.RequestTimeout
+              or HttpStatusCode.BadGateway
+              or HttpStatusCode.ServiceUnavailable
+              or HttpStatusCode.GatewayTimeout;
+          })
+          .WaitAndRetryAsync(3, attempt => TimeSpan.FromSeconds(0),
+              (outcome, timespan, retryAttempt, context) =>
+              {
+                  logger.LogInformation($"Retrying... Attempt {retryAttempt}");
+              })
+              .ExecuteAsync(() => task).GetAwaiter().GetResult();
+
+        return result;
+    }
+}
