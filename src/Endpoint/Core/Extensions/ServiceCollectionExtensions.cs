@@ -30,7 +30,9 @@ public static class ServiceCollectionExtensions
 
     public static void AddSingletonWindowsForm<T>(this IServiceCollection services) where T : Form
     {
+#if NETCOREAPP
         Application.SetHighDpiMode(HighDpiMode.SystemAware);
+#endif
         Application.EnableVisualStyles();
         Application.SetCompatibleTextRenderingDefault(false);
         services.AddSingleton<T>();

@@ -1,0 +1,5 @@
+namespace Rennotia.Notification.Office.Actor.Core;
+
+public interface IActorEvent
+{
+}
