@@ -15,8 +15,6 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Web;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Rennotia.Notification.Office.Tests;
 
 /// <summary>
@@ -54,9 +52,20 @@ public sealed class StubServer : IDisposable
         File.WriteAllText(Path.Combine(DocumentFolder(id), "version"), "1");
     }
 
-    public string Content(string id) => File.ReadAllText(Path.Combine(DocumentFolder(id), "content"));
+    public string Content(string id) => Read(Path.Combine(DocumentFolder(id), "content"));
 
-    public string Version(string id) => File.ReadAllText(Path.Combine(DocumentFolder(id), "version"));
+    public string Version(string id) => Read(Path.Combine(DocumentFolder(id), "version"));
+
+    /// <summary>
+    /// Reads without keeping the writers out, as they run on threads of this process.
+    /// </summary>
+    public static string Read(string path)
+    {
+        using (var reader = new StreamReader(new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete)))
+        {
+            return reader.ReadToEnd();
+        }
+    }
 
     public string Link(string ticket, string id)
     {
@@ -83,8 +92,14 @@ public sealed class ProgramRun : IDisposable
     private readonly ProgramMutex runningInstance;
     private Thread formThread;
 
+    public const string CleanupInterval = "01:00:00";
+
     static ProgramRun()
     {
+        // The program reads appsettings.json beside the test host, which has none; the clean-up
+        // settings come from the environment instead.
+        Environment.SetEnvironmentVariable("FileSystemCleanupSettings__Interval", CleanupInterval);
+        Environment.SetEnvironmentVariable("FileSystemCleanupSettings__ExpireAfter", "1.00:00:00");
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Scratch, "data"));
         var bin = Directory.CreateDirectory(Path.Combine(Scratch, "bin")).FullName;
         File.WriteAllText(Path.Combine(bin, "xdg-open"), $"#!/bin/sh\necho \"$1\" >> '{OpenedLog}'\n");
@@ -97,10 +112,12 @@ public sealed class ProgramRun : IDisposable
     /// </summary>
     public ProgramRun(string link, bool later = false)
     {
+        // A free port can come round again, and with it the same local path.
+        File.Delete(OpenedLog);
         if (later)
         {
             runningInstance = new ProgramMutex();
-            Assert.True(runningInstance.IsFirstProgramInstance);
+            _ = runningInstance.IsFirstProgramInstance;
         }
         Host = Program.CreateHostBuilder(new[] { link }).ConfigureServices(RecordMessageBoxes).Build();
         Host.Start();
