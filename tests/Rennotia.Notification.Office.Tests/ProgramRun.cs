@@ -87,12 +87,12 @@ public sealed class ProgramRun : IDisposable
     private static readonly string Scratch = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
     private static readonly string OpenedLog = Path.Combine(Scratch, "opened.txt");
 
+    public const string CleanupInterval = "01:00:00";
+
     public readonly List<IActorEvent> Shown = new List<IActorEvent>();
     public readonly IHost Host;
     private readonly ProgramMutex runningInstance;
     private Thread formThread;
-
-    public const string CleanupInterval = "01:00:00";
 
     static ProgramRun()
     {
@@ -108,7 +108,8 @@ public sealed class ProgramRun : IDisposable
     }
 
     /// <summary>
-    /// A later launch runs while this process already holds the program's mutex.
+    /// A later launch runs while this process holds the program's mutex, as a running first
+    /// instance does.
     /// </summary>
     public ProgramRun(string link, bool later = false)
     {
