@@ -35,7 +35,7 @@ public class AuthenticationClient
         {
             try
             {
-                var response = httpClient.PostAsJsonAsync(addressBuilder.BaseAddress + LoginAddress, new LoginInfo { Token = ticket }).ExecuteWithRetry(logger);
+                var response = HttpRetryUtilExtensions.ExecuteWithRetry(() => httpClient.PostAsJsonAsync(addressBuilder.BaseAddress + LoginAddress, new LoginInfo { Token = ticket }), logger);
                 if (!response.IsSuccessStatusCode)
                 {
                     throw new UnsuccessfulResponseException(response);

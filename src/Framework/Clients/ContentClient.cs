@@ -39,7 +39,7 @@ namespace Rennotia.Notification.Office.Framework.Clients
 
                 try
                 {
-                    response = httpClient.GetAsync(addressBuilder.BaseAddress + addressBuilder.BuildEntityGetContentAddress()).ExecuteWithRetry(logger);
+                    response = HttpRetryUtilExtensions.ExecuteWithRetry(() => httpClient.GetAsync(addressBuilder.BaseAddress + addressBuilder.BuildEntityGetContentAddress()), logger);
                 }
                 catch (AggregateException aggregateException)
                 {
@@ -69,8 +69,8 @@ namespace Rennotia.Notification.Office.Framework.Clients
                 logger.LogDebug("Save token: [redacted]");
                 try
                 {
-                    response = httpClient.PostAsync(serverBaseAddress + addressBuilder.BuildEntitySaveContentAddress(saveProtocol),
-                    new StringContent(JsonConvert.SerializeObject(content), Encoding.UTF8, JsonMediaTypeFormatter.DefaultMediaType.MediaType)).ExecuteWithRetry(logger);
+                    response = HttpRetryUtilExtensions.ExecuteWithRetry(() => httpClient.PostAsync(serverBaseAddress + addressBuilder.BuildEntitySaveContentAddress(saveProtocol),
+                    new StringContent(JsonConvert.SerializeObject(content), Encoding.UTF8, JsonMediaTypeFormatter.DefaultMediaType.MediaType)), logger);
 
                 }
                 catch (AggregateException aggregateException)

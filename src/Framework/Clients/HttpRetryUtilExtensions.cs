@@ -8,9 +8,10 @@ public static class HttpRetryUtilExtensions
 {
     /// <summary>
     /// Blocks the caller until the call finishes. Thrown exceptions and 500, 408, 502, 503 or 504
-    /// responses are retried up to 3 times with no delay. Other statuses return at once.
+    /// responses are retried up to 3 times with no delay, each by sending the request anew. Other
+    /// statuses return at once.
     /// </summary>
-    public static HttpResponseMessage ExecuteWithRetry(this Task<HttpResponseMessage> task, ILogger logger)
+    public static HttpResponseMessage ExecuteWithRetry(this Func<Task<HttpResponseMessage>> request, ILogger logger)
     {
         var result = Policy
           .Handle<Exception>()
@@ -27,7 +28,7 @@ public static class HttpRetryUtilExtensions
               {
                   logger.LogInformation($"Retrying... Attempt {retryAttempt}");
               })
-              .ExecuteAsync(() => task).GetAwaiter().GetResult();
+              .ExecuteAsync(request).GetAwaiter().GetResult();
 
         return result;
     }
