@@ -21,6 +21,7 @@ public class UnsuccessfulResponseException : Exception
     public UnsuccessfulResponseException(HttpResponseMessage? responseMessage, Exception innerException)
         : base(responseMessage?.ReasonPhrase, innerException)
     {
+        ResponseMessage = responseMessage;
     }
 
     /// <summary>
