@@ -10,5 +10,8 @@ public static class HostExtensions
         // Unlike Run, Start returns once the hosted services have started, so T.Run follows.
         host.Start();
         host.Services.GetRequiredService<T>().Run();
+        // T.Run has returned: the hosted services stop and the host lets go of what it holds.
+        host.StopAsync().GetAwaiter().GetResult();
+        host.Dispose();
     }
 }
