@@ -38,7 +38,6 @@ static class Program
                 // args[0] is read only when the protocol is first resolved. Starting without an
                 // argument throws at that point, not during registration.
                 services.AddSingleton(_ => new SgOfficeOpenDocumentProtocol(args[0]));
-                var configuration = hostContext.Configuration;
                 services.AddSettings();
                 services.AddSingleton<FileKeyValueStore>();
                 services.AddSingleton<KeyValueStoreHandler>();
@@ -76,14 +75,14 @@ static class Program
             .UseSerilog(
             (HostBuilderContext hostingContext, IServiceProvider serviceProvider, LoggerConfiguration loggerConfiguration) =>
             {
-                var iWantProgramFileSystem = serviceProvider.GetRequiredService<LocalFileSystemSettings>();
+                var fileSystemSettings = serviceProvider.GetRequiredService<LocalFileSystemSettings>();
                 // Writes three daily-rolling files: everything at the configured level, errors
                 // only, and debug only. The debug file stays empty unless configuration lets Debug
                 // events through.
                 loggerConfiguration.ReadFrom.Configuration(hostingContext.Configuration)
-                .WriteTo.Logger(x => x.WriteTo.File(iWantProgramFileSystem.LogPath, rollingInterval: RollingInterval.Day))
-                .WriteTo.Logger(x => x.Filter.ByIncludingOnly(e => e.Level is Serilog.Events.LogEventLevel.Error).WriteTo.File(iWantProgramFileSystem.ErrorLogPath, rollingInterval: RollingInterval.Day))
-                .WriteTo.Logger(x => x.Filter.ByIncludingOnly(e => e.Level is Serilog.Events.LogEventLevel.Debug).WriteTo.File(iWantProgramFileSystem.DebugLogPath, rollingInterval: RollingInterval.Day));
+                .WriteTo.Logger(x => x.WriteTo.File(fileSystemSettings.LogPath, rollingInterval: RollingInterval.Day))
+                .WriteTo.Logger(x => x.Filter.ByIncludingOnly(e => e.Level is Serilog.Events.LogEventLevel.Error).WriteTo.File(fileSystemSettings.ErrorLogPath, rollingInterval: RollingInterval.Day))
+                .WriteTo.Logger(x => x.Filter.ByIncludingOnly(e => e.Level is Serilog.Events.LogEventLevel.Debug).WriteTo.File(fileSystemSettings.DebugLogPath, rollingInterval: RollingInterval.Day));
             });
     }
 }
