@@ -20,12 +20,12 @@ namespace Rennotia.Notification.Office.Framework.Clients
         private readonly ILogger<ContentClient> logger;
         private readonly KeyValueStoreHandler keyValueStoreHandler;
 
-        public ContentClient(SgToken sgToken, ServerAddressBuilder addressBuilder, ILogger<ContentClient> logger, KeyValueStoreHandler keyValueStoreMonitor)
+        public ContentClient(SgToken sgToken, ServerAddressBuilder addressBuilder, ILogger<ContentClient> logger, KeyValueStoreHandler keyValueStoreHandler)
         {
             this.sgToken = sgToken;
             this.addressBuilder = addressBuilder;
             this.logger = logger;
-            this.keyValueStoreHandler = keyValueStoreMonitor;
+            this.keyValueStoreHandler = keyValueStoreHandler;
         }
 
         public ContentViewModel GetContent()
