@@ -58,8 +58,7 @@ public class ExceptionActor :
 
     public void Handle(UnhandledExceptionReceived @event)
     {
-        var exception = @event.Exception;
-        LogExceptionEvent(exception);
+        LogExceptionEvent(@event.Exception);
         eventDispatcher.Dispatch(new UnhandledExceptionHandled { Exception = @event.Exception });
     }
 
