@@ -13,7 +13,7 @@ public static class HttpRetryUtilExtensions
     /// </summary>
     public static HttpResponseMessage ExecuteWithRetry(this Func<Task<HttpResponseMessage>> request, ILogger logger)
     {
-        var result = Policy
+        return Policy
           .Handle<Exception>()
           .OrResult<HttpResponseMessage>(r =>
           {
@@ -23,13 +23,11 @@ public static class HttpRetryUtilExtensions
               or HttpStatusCode.ServiceUnavailable
               or HttpStatusCode.GatewayTimeout;
           })
-          .WaitAndRetryAsync(3, attempt => TimeSpan.FromSeconds(0),
+          .WaitAndRetryAsync(3, attempt => TimeSpan.Zero,
               (outcome, timespan, retryAttempt, context) =>
               {
                   logger.LogInformation($"Retrying... Attempt {retryAttempt}");
               })
               .ExecuteAsync(request).GetAwaiter().GetResult();
-
-        return result;
     }
 }
