@@ -21,7 +21,7 @@ public class WindowsFormExceptionHandling : IExceptionHandling
     public void Subscribe()
     {
         Application.ThreadException += new ThreadExceptionEventHandler((sender, e) => { HandleException(e.Exception); });
-        AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler((sender, e) => { HandleException((Exception)e.ExceptionObject); }); ;
+        AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler((sender, e) => { HandleException((Exception)e.ExceptionObject); });
     }
 
     private void HandleException(Exception exception)
